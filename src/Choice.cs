@@ -437,8 +437,8 @@ namespace Choicer
 		
 		private string getFileName(string str)
 		{
-		  // Keeps the text after the last backslash, which is the bare file name.
-		  return Regex.Match(str, @"[^\\]*$").ToString();
+		  // Keeps the text after the last backslash or slash, which is the bare file name.
+		  return Regex.Match(str, @"[^\\/]*$").ToString();
 		}
 	}
 }

@@ -579,7 +579,7 @@ namespace Choicer
       this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
       this.Menu = this.mainMenu1;
       this.Name = "Form1";
-      this.Text = "MuitlQA";
+      this.Text = "MultiQA";
       ((System.ComponentModel.ISupportInitialize)(this.axWeb)).EndInit();
       this.ResumeLayout(false);
 
@@ -612,6 +612,7 @@ namespace Choicer
         toolMode.ToolTipText = "問題の出題方法を変える。\r\n現在はエンドレスランダムモード。";
 
         textBox1.KeyDown += new KeyEventHandler(this.textBox1_KeyDown);
+        DragEnter += new DragEventHandler(this.Form1_DragEnter);
         DragDrop += new DragEventHandler(this.Form1_DragDrop);
         // The home page is shown before any file is opened; it is read from the res folder next to
         // the program.
@@ -649,8 +650,8 @@ namespace Choicer
       // folder must be writable.
       filePath = fName + ".tmp";
       string title = fName;
-      // Keeps only the text after the last backslash, so the title shows the bare file name.
-      Regex myreg = new Regex(@"[^\\]*$");
+      // Keeps only the text after the last backslash or slash, so the title shows the bare file name.
+      Regex myreg = new Regex(@"[^\\/]*$");
       title = myreg.Match(title).ToString() + " - MultiQA";
       Text = title;
       StreamReader objStream = new StreamReader(fName, Encoding.Default);
@@ -823,6 +824,12 @@ namespace Choicer
         outfile.Write(jsonFile);
         outfile.Close();
       }
+    }
+
+    private void Form1_DragEnter(object sender, System.Windows.Forms.DragEventArgs e)
+    {
+      //ファイルのドラッグだけを受け付ける
+      if(e.Data.GetDataPresent(DataFormats.FileDrop)) e.Effect = DragDropEffects.Copy;
     }
 
     private void Form1_DragDrop(object sender, System.Windows.Forms.DragEventArgs e)
