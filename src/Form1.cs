@@ -29,6 +29,7 @@ namespace Choicer
     private string current;
     private string htmlPath;
     private string homepage;
+    private Mutex mutex;
 
     private Choice choice;
     private string Question;
@@ -942,13 +943,14 @@ namespace Choicer
 
     private void Form1_Load(object sender, System.EventArgs e)
     {
-      // The named mutex is held for the life of the process to block a second instance. A second
-      // instance calls Exit, but the command-line file below is still opened.
-      Mutex mutex = new Mutex(false,"MultiQA"); //ミューテックスを定義する
+      // The named mutex is kept in a field, so it is held for the life of the process to block a
+      // second instance. A second instance calls Exit and returns before opening any file.
+      mutex = new Mutex(false,"MultiQA"); //ミューテックスを定義する
       if(!mutex.WaitOne(0,false)) //すでに起動しているかチェック
       {
           MessageBox.Show("多重起動はできません。","MultiQA"); //起動していればメッセージボックスを表示し
           Application.Exit();                     //プログラムを終了する
+          return;
       }
       //ここから、アプリケーション起動時の処理をコードする
         //コマンドラインからの起動

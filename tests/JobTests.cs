@@ -317,5 +317,28 @@ namespace Choicer.Tests
 				Assert.Equal("|/tmp/q.def", Ui.Dialogs.Single());
 			});
 		}
+
+		[Fact]
+		public void SecondStart_IsRefusedAndOpensNothing()
+		{
+			Ui.Run(() => {
+				string def = Environment.GetCommandLineArgs()[1];
+				ManualResetEvent held = new ManualResetEvent(false), done = new ManualResetEvent(false);
+				// This thread stands for the first instance, holding the mutex while the second loads.
+				new Thread(() => {
+					Mutex m = new Mutex(false, "MultiQA");
+					m.WaitOne();
+					held.Set();
+					done.WaitOne();
+					m.ReleaseMutex();
+				}).Start();
+				held.WaitOne();
+				typeof(Form).GetMethod("OnLoad", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+					.Invoke(new Form1(), new object[]{ EventArgs.Empty });
+				done.Set();
+				Assert.Equal("MultiQA|多重起動はできません。", Ui.Dialogs.Single());
+				Assert.False(File.Exists(def + ".tmp"));
+			}, "\"" + Ui.Def(Sample) + "\"");
+		}
 	}
 }

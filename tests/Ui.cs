@@ -14,7 +14,8 @@ namespace Choicer.Tests
 {
 	// A test body given to Run goes to a process of its own, started from the test output folder
 	// like the program: Application.StartupPath then finds res/ there, and the command line names
-	// no file. There it runs on the main thread while a timer answers the modal dialogs it opens.
+	// no file unless arg gives one. There it runs on the main thread while a timer answers the
+	// modal dialogs it opens.
 	public static class Ui
 	{
 		const string Var = "CHOICER_TEST";
@@ -37,7 +38,7 @@ namespace Choicer.Tests
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static void Run(Action body)
+		public static void Run(Action body, string arg = "")
 		{
 			if(Environment.GetEnvironmentVariable(Var) != null){
 				Timer timer = new Timer();
@@ -50,7 +51,7 @@ namespace Choicer.Tests
 				return;
 			}
 			MethodBase m = new StackFrame(1).GetMethod();
-			ProcessStartInfo psi = new ProcessStartInfo("mono", "--debug \"" + Path.Combine(Dir, "Choicer.Tests.exe") + "\"");
+			ProcessStartInfo psi = new ProcessStartInfo("mono", "--debug \"" + Path.Combine(Dir, "Choicer.Tests.exe") + "\" " + arg);
 			psi.UseShellExecute = false;
 			psi.RedirectStandardError = true;
 			psi.EnvironmentVariables[Var] = m.DeclaringType.FullName + " " + m.Name;
