@@ -1053,10 +1053,11 @@ namespace Choicer
 
     private void Form1_SizeChanged(object sender, System.EventArgs e)
     {
-      // defWidth follows the form width so the bars stay proportional after a resize. showSeiseki
-      // reads choice, so a resize with no file open relies on Sum being zero on that path.
+      // defWidth follows the form width so the bars stay proportional after a resize; they are
+      // drawn again only while the rate is shown. showSeiseki reads choice, so a resize with no
+      // file open relies on Sum being zero on that path.
       defWidth = Width;
-      showSeiseki();
+      if(menuItem11.Checked) showSeiseki();
     }
 
     private void LessRnd_Click(object sender, System.EventArgs e)
