@@ -356,9 +356,9 @@ namespace Choicer
 			          for(int i=0;i<memori.Length;i++){
 				          for(int j=0;j<rows+1;j++){
 					          if(memori[i][j] != null){
-						          // Double quotes are escaped so each field stays inside its
-						          // JavaScript string literal.
-						          str += "doc["+i+"]["+j+"] = \"" + memori[i][j].Replace("\"", "\\\"") + "\";\r\n";
+						          // Backslashes and double quotes are escaped so each field stays
+						          // inside its JavaScript string literal.
+						          str += "doc["+i+"]["+j+"] = \"" + memori[i][j].Replace("\\", "\\\\").Replace("\"", "\\\"") + "\";\r\n";
 					          }
 				          }
 			          }
