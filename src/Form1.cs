@@ -300,7 +300,7 @@ namespace Choicer
       // 
       this.RoundRnd.Index = 0;
       this.RoundRnd.Text = "ランダム出題(&R)";
-      this.RoundRnd.Click += new System.EventHandler(this.menuItem22_Click);
+      this.RoundRnd.Click += new System.EventHandler(this.RoundRnd_Click);
       // 
       // RoundOrder
       // 
@@ -817,12 +817,12 @@ namespace Choicer
     private void htmlbtn_Click(object sender, System.EventArgs e)
     {
     //htmlに変換する
-      string jsonFile;
+      string html;
       StreamWriter outfile;
       if ( saveFileDialog1.ShowDialog() == DialogResult.OK ){
-        jsonFile = choice.makeJavascript();
+        html = choice.makeJavascript();
         outfile = new StreamWriter(saveFileDialog1.FileName);
-        outfile.Write(jsonFile);
+        outfile.Write(html);
         outfile.Close();
       }
     }
@@ -873,7 +873,7 @@ namespace Choicer
         case 7:menuItem13_Click(sender,e);break;
         case 8:menuItem15_Click(sender,e);break;
         case 9:menuItem16_Click(sender,e);break;
-        case 10:menuItem22_Click(sender,e);break;
+        case 10:RoundRnd_Click(sender,e);break;
         case 11:LessOrder_Click(sender,e);break;
         case 12:RoundOrder_Click(sender,e);break;
         case 13:LessRnd_Click(sender,e);break;
@@ -1086,7 +1086,7 @@ namespace Choicer
       }
     }
 
-    private void menuItem22_Click(object sender, System.EventArgs e)
+    private void RoundRnd_Click(object sender, System.EventArgs e)
     {
       if(!RoundRnd.Checked)
       {
