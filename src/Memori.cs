@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 
 namespace Choicer
 {
@@ -23,11 +24,11 @@ namespace Choicer
 
         private void Split()
         {
-            System.Text.RegularExpressions.Regex r1 = new System.Text.RegularExpressions.Regex(@"/\*[^*]*[^/]*\*/");//코멘트 지우기
-            System.Text.RegularExpressions.Regex r2 = new System.Text.RegularExpressions.Regex(@"(\r\n\r\n|,\r\n)");
-            System.Text.RegularExpressions.Regex r3 = new System.Text.RegularExpressions.Regex(@",,");
-            System.Text.RegularExpressions.Regex r4 = new System.Text.RegularExpressions.Regex(@"^\r\n");
-            System.Text.RegularExpressions.Regex r5 = new System.Text.RegularExpressions.Regex(@"\n");
+            Regex r1 = new Regex(@"/\*[^*]*[^/]*\*/");// Removes /* */ comments.
+            Regex r2 = new Regex(@"(\r\n\r\n|,\r\n)");
+            Regex r3 = new Regex(@",,");
+            Regex r4 = new Regex(@"^\r\n");
+            Regex r5 = new Regex(@"\n");
 
             Text = r1.Replace(Text, "");
 
