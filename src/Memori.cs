@@ -51,36 +51,36 @@ namespace Choicer
             for (int i = 0; i < cols; i++)
                 memori[i] = new string[rows + 1];
 
-            int cur = 0, str = 0, x = 0, i2 = 0;
+            int cur = 0, start = 0, q = 0, slot = 0;
             for( ;cur<Text.Length;cur++)
             {
                 if (Text[cur].CompareTo('\n') == 0)
                 {
                     // Drops the character before '\n', assumed to be the '\r' of a CRLF ending.
-                    memori[x][i2] = Text.Substring(str, cur - 1 - str);
-                    str = cur + 1;
-                    i2++;
+                    memori[q][slot] = Text.Substring(start, cur - 1 - start);
+                    start = cur + 1;
+                    slot++;
                     cur++;
                     for (; cur < Text.Length; cur++)
                         if (Text[cur].CompareTo('\n') == 0 || cur == Text.Length-1)
                         {
-                            memori[x][i2] = Text.Substring(str, cur + 1 - str);
+                            memori[q][slot] = Text.Substring(start, cur + 1 - start);
                             // "#{conma}" stands for a literal comma inside a field, restored only
                             // after splitting on real commas.
-                            memori[x][i2] = memori[x][i2].Replace("\r\n", "").Replace("#{conma}", ",");
-                            str = cur + 1;
-                            x++;
-                            i2 = 0;
+                            memori[q][slot] = memori[q][slot].Replace("\r\n", "").Replace("#{conma}", ",");
+                            start = cur + 1;
+                            q++;
+                            slot = 0;
                             break;
                         }
                         else if (Text[cur].CompareTo(',') == 0)
                         {
-                            memori[x][i2] = Text.Substring(str, cur - str).Replace("#{conma}",",");
-                            str = cur +1;
-                            i2++;
+                            memori[q][slot] = Text.Substring(start, cur - start).Replace("#{conma}",",");
+                            start = cur +1;
+                            slot++;
                             // Choices beyond the row capacity keep overwriting the last slot
                             // instead of running past the array.
-                            if (i2 > rows) i2--;
+                            if (slot > rows) slot--;
                         }
 
                 }
@@ -108,12 +108,12 @@ namespace Choicer
             if (memori.Length > 0)
             {
                 
-                int cur, ch, lo;
+                int ch, cnt;
                 // Question numbers on the page are 1-based while Now is 0-based.
                 str = str + "第" + (Now + 1) + "問<br>\r\n" + memori[Now][0].Replace("\r\n", "") + "\r\n<br><br>\r\n";
 
-                cur = 0; ch = 0; lo = 0;
-                while (lo < rows)
+                ch = 0; cnt = 0;
+                while (cnt < rows)
                 {
                     // Picks an index from 1 up to the last slot; slot 0 is the question text,
                     // never shown as a choice.
@@ -124,7 +124,7 @@ namespace Choicer
                     if (check[r-1]==0)
                     {
                         check[r-1] = 1;
-                        lo++;
+                        cnt++;
                         
                         if (memori[Now][r] != null && memori[Now][2] != null)
                         {
@@ -133,7 +133,6 @@ namespace Choicer
                         }
                        
                     }
-                    cur++;
                 }
 
 
