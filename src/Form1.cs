@@ -836,8 +836,8 @@ namespace Choicer
     private void Form1_DragDrop(object sender, System.Windows.Forms.DragEventArgs e)
     {
       //ドラッグ＆ドロップされたファイルの受け取り
-      string[] str = (string[])e.Data.GetData(DataFormats.FileDrop,false);
-      MessageBox.Show(str[0]);
+      string[] files = (string[])e.Data.GetData(DataFormats.FileDrop,false);
+      MessageBox.Show(files[0]);
     }
 
     private void toolBar1_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
@@ -954,11 +954,11 @@ namespace Choicer
       }
       //ここから、アプリケーション起動時の処理をコードする
         //コマンドラインからの起動
-      string[] str = Environment.GetCommandLineArgs();
+      string[] args = Environment.GetCommandLineArgs();
       // Element 0 is the program path, so a file passed on the command line is element 1.
-      if(str.Length > 1)
+      if(args.Length > 1)
       {//0番目はプログラムファイル名
-          openChoice(str[1]);
+          openChoice(args[1]);
       }
     }
 
