@@ -368,7 +368,7 @@ namespace Choicer
 			          str += "  if(doc[num][2]!=null){\r\n";
 			          str += "    rnd = new Rnd(rows);\r\n";
 			          str += "    j = 1;\r\n";
-			          str += "    for(i=0;i<5;i++){\r\n";
+			          str += "    for(i=0;i<rows;i++){\r\n";
 			          str += "      a = eval(rnd.next()+1);\r\n";
 			          str += "      if(doc[num][a]!=null){\r\n";
 			          str += "        if(a==1)\r\n";
